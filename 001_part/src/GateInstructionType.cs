@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public enum GateInstructionType {
+	Left,
+	Up,
+	Right,
+	Down,
+	None,
+}
