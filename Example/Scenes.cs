@@ -1,0 +1,53 @@
+using System;
+using System.Linq;
+using UnityEngine;
+
+/// <summary>
+/// A scene as its scene file would build it: GameObjects, components and their inspector values.
+/// </summary>
+public interface IScene
+{
+    string Name { get; }
+
+    void Build(string serverUrl);
+}
+
+public static class Scenes
+{
+    /// <summary>The advertising id the device reports: a customer the profile lookup sample knows.</summary>
+    public const string AdvertisingId = "sample-customer-1";
+
+    public static string[] Names
+    {
+        get { return All().Select(s => s.Name).OrderBy(n => n).ToArray(); }
+    }
+
+    /// <summary>Loads the named scene with the boot objects every first scene holds.</summary>
+    public static void Load(string name, string serverUrl)
+    {
+        IScene scene = All().FirstOrDefault(s => s.Name == name);
+        if (scene == null) throw new ArgumentException("Unknown scene '" + name + "'; scenes: " + string.Join(", ", Names));
+        UnityHost.AdvertisingId = AdvertisingId;
+        UnityHost.LoadScene(() =>
+        {
+            BuildBoot();
+            scene.Build(serverUrl);
+        });
+    }
+
+    private static IScene[] All()
+    {
+        return typeof(Scenes).Assembly.GetTypes().Where(t => typeof(IScene).IsAssignableFrom(t) && !t.IsInterface)
+            .Select(t => (IScene)Activator.CreateInstance(t)).ToArray();
+    }
+
+    private static void BuildBoot()
+    {
+        new GameObject("Bootstrap").AddComponent<Bootstrap>();
+
+        GameObject camera = new GameObject("Main Camera");
+        camera.tag = "MainCamera";
+        camera.AddComponent<Camera>();
+        camera.AddComponent<InputHandler>();
+    }
+}
