@@ -12,5 +12,6 @@ public class Bootstrap : MonoBehaviour
         Singleton<LocalisationManager>.Instance.Initialize();
         Singleton<FontManager>.Instance.Initialize();
         Singleton<SwipGateHandler>.Instance.Initialize();
+        Singleton<AnalyticsManager>.Instance.Initialize();
     }
 }
