@@ -44,6 +44,7 @@ public static class Scenes
     private static void BuildBoot()
     {
         new GameObject("Bootstrap").AddComponent<Bootstrap>();
+        new GameObject("LocalyticsManager").AddComponent<LocalyticsUnity.LocalyticsJSHandler>();
 
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
