@@ -80,6 +80,7 @@ public class LocalisationManager : Singleton<LocalisationManager>
 		// Locales must be read before InitializeLocale, because ConvertToLocale looks them up and
 		// throws when English is missing.
 		this.ReadLocales();
+		this.OutputLocales();
 		this.ReadTextStrings();
 		this.ReadVoiceOverDefinitions();
 
