@@ -8,7 +8,7 @@ public class BookShelfAssetsLoader : MonoBehaviour
 {
 	public AndroidPlatforms androidPlatform; 
 	public string bundleIdentifier;
-    string allProductsUrl = "https://bookshelf-cdn.example/products";
+    public string allProductsUrl = "https://bookshelf-cdn.example/products";
 	private XMLParser parser = new XMLParser(); 
 	int screenScale = 1; 
 	private string itemsXmlUrl; 
@@ -35,6 +35,7 @@ public class BookShelfAssetsLoader : MonoBehaviour
 
 	public virtual IEnumerator Start(  ) 
 	{
+		screenScale = Screen.height > 1000 ? 3 : Screen.height > 400 ? 2 : 1;
 		if( androidPlatform == AndroidPlatforms.Amazon )
 			itemsXmlUrl = (( (((allProductsUrl + "/items/") + bundleIdentifier) + "/") + "Android.Amazon") + "/") + "items_PARALEL.xml";
 		else
@@ -47,6 +48,8 @@ public class BookShelfAssetsLoader : MonoBehaviour
 		HTTP.Request request = new HTTP.Request( "get", itemsXmlUrl );
 		var allProductsLoadOp = HTTP.DiskCache.Instance.Fetch( request, "XMLs", "items_PARALEL.xml" );
 		yield return allProductsLoadOp;
+		fetchingAvailable = true;
+		StartCoroutine( fetchAssets() );
 	}
 
 	public virtual IEnumerator fetchAssets(  ) 
@@ -299,7 +302,7 @@ public class BookShelfAssetsLoader : MonoBehaviour
 	public virtual void OnApplicationPause( bool pauseStatus  ) 
 	{
 		// Refreshes on resume only when enabled and no run is in progress; fetchingAvailable is
-		// never set in this class.
+		// set once Start's first list fetch is done.
 		if( (pauseStatus == false) && (fetchingAvailable == true) && (fetching == false) )
 			StartCoroutine( fetchAssets() );
 	}

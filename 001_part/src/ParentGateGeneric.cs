@@ -70,6 +70,9 @@ public class ParentGateGeneric : MonoBehaviour {
 		if (UnityEngine.Input.touchCount == 2 && (UnityEngine.Input.GetTouch((int) 0).phase == TouchPhase.Began || UnityEngine.Input.GetTouch((int) 1).phase == TouchPhase.Began)) {
 			this.StartCoroutine((System.Collections.IEnumerator) this.trackSwipeGesture());
 		}
+		if (UnityEngine.Input.GetMouseButton(0) && UnityEngine.Input.GetMouseButton(1) && (UnityEngine.Input.GetMouseButtonDown(0) || UnityEngine.Input.GetMouseButtonDown(1))) {
+			this.StartCoroutine(this.trackMouseGesture());
+		}
 		if (UnityEngine.Input.GetKeyDown(UnityEngine.KeyCode.Escape)) {
 			this.fadeTapped();
 		}

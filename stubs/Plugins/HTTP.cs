@@ -1,4 +1,6 @@
-// Replacement for the HTTP plugin's disk-cached fetch the book shelf uses: a synchronous GET revalidated with If-Modified-Since.
+// Replacement for the HTTP plugin's disk-cached fetch the book shelf uses: a GET revalidated with If-Modified-Since.
+// As on a device a download takes a moment: the GET is made (synchronously) once DiskCache.Latency seconds of real time
+// have passed since Fetch, when isDone is next read.
 using System;
 using System.Collections;
 using System.IO;
@@ -29,9 +31,24 @@ namespace HTTP
 
     public class DiskCacheOperation : IEnumerator
     {
-        public bool isDone;
-        public bool fromCache;
+        public bool fromCache = true;
         public Request request;
+        internal string path;
+        internal float readyAt;
+        private bool done;
+
+        public bool isDone
+        {
+            get
+            {
+                if (!done && Time.realtimeSinceStartup >= readyAt)
+                {
+                    done = true;
+                    DiskCache.Get(this);
+                }
+                return done;
+            }
+        }
 
         public object Current
         {
@@ -54,13 +71,22 @@ namespace HTTP
 
         private static readonly HttpClient client = new HttpClient();
 
+        /// <summary>Seconds of real time a fetch takes.</summary>
+        private const float Latency = 0.1f;
+
         public DiskCacheOperation Fetch(Request request, string folder, string fileName)
         {
             DiskCacheOperation operation = new DiskCacheOperation();
             operation.request = request;
-            operation.fromCache = true;
-            string path = Application.persistentDataPath + "/bscache/" + folder + "/" + fileName;
+            operation.path = Application.persistentDataPath + "/bscache/" + folder + "/" + fileName;
+            operation.readyAt = Time.realtimeSinceStartup + Latency;
+            return operation;
+        }
 
+        internal static void Get(DiskCacheOperation operation)
+        {
+            Request request = operation.request;
+            string path = operation.path;
             if (Application.internetReachability != NetworkReachability.NotReachable)
             {
                 HttpRequestMessage message = new HttpRequestMessage(new HttpMethod(request.method.ToUpperInvariant()), request.uri);
@@ -96,9 +122,6 @@ namespace HTTP
                 {
                 }
             }
-
-            operation.isDone = true;
-            return operation;
         }
     }
 }
