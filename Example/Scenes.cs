@@ -46,6 +46,10 @@ public static class Scenes
         new GameObject("Bootstrap").AddComponent<Bootstrap>();
         new GameObject("LocalyticsManager").AddComponent<LocalyticsUnity.LocalyticsJSHandler>();
 
+        GameObject utils = new GameObject("STUtils");
+        utils.AddComponent<STUtils>()._isInAppReviewEnabled = true;
+        utils.AddComponent<STMarketingMessageReceiver>();
+
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";
         camera.AddComponent<Camera>();
