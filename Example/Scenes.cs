@@ -33,6 +33,7 @@ public static class Scenes
             BuildBoot();
             scene.Build(serverUrl);
         });
+        STRemoteConfig.instance.configVars[LocalyticsUnity.LocalyticsProperties.EndpointURLID] = serverUrl + "/prod/renbetec/";
     }
 
     private static IScene[] All()
@@ -49,6 +50,7 @@ public static class Scenes
         GameObject utils = new GameObject("STUtils");
         utils.AddComponent<STUtils>()._isInAppReviewEnabled = true;
         utils.AddComponent<STMarketingMessageReceiver>();
+        new GameObject("STExternals").AddComponent<STExternals>();
 
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";

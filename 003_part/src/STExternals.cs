@@ -171,7 +171,8 @@ public class STExternals : MonoBehaviour {
         Localytics.SetCustomDimension((int)STAnalyticsEvent.LocalyticsCustomDimensions.IsDebugBuild,
           Debug.isDebugBuild ? "true" : "false");
 
-        Singleton<LocalisationManager>.Instance.LocaleChanged += UpdateLocalyticsLocale;
+        LocaleSetting previousLocale = Singleton<LocalisationManager>.Instance.CurrentLocale;
+        Singleton<LocalisationManager>.Instance.LocaleChanged += value => { UpdateLocalyticsLocale(value, previousLocale); previousLocale = value; };
         UpdateLocalyticsLocale(Singleton<LocalisationManager>.Instance.CurrentLocale, null);
 
         LocalyticsUnity.LocalyticsReceiverFactory.Construct("Localytics_Object");

@@ -46,7 +46,7 @@ public class AnalyticsTests : GameTest
         Boot();
         Analytics.EnvironmentSleep();
 
-        Assert.Equal("Localytics.TagEvent: com.st.miffy.sleepCounter {SleepCounterGlobal=Total, SleepCounterUser=Sleep_003, SleepCounterSession=Sleep_001}", Log[0]);
+        Assert.Contains("Localytics.TagEvent: com.st.miffy.sleepCounter {SleepCounterGlobal=Total, SleepCounterUser=Sleep_003, SleepCounterSession=Sleep_001}", Log);
     }
 
     [Fact]

@@ -88,7 +88,9 @@ namespace LocalyticsUnity
             if (!FactoryRegistry.ContainsKey(_command))
             {
                 Debug.LogError("Unrecognized DeepLink Command! : " + deepLink);
-                return new InvalidDeepLink();
+                DeepLink _invalidDeepLink = new InvalidDeepLink();
+                _invalidDeepLink.SetParameters(new DeepLinksParameters { URL = deepLink });
+                return _invalidDeepLink;
             }
 
             //

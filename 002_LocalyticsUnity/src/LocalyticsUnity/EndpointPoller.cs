@@ -26,7 +26,7 @@ namespace LocalyticsUnity
                 if (Application.internetReachability != NetworkReachability.NotReachable)
                 {
                     // Get customer id that is needed to access from endpoint
-                    string endpointURL = LocalyticsProperties.EndpointURLIDDefault;
+                    string endpointURL = STRemoteConfig.instance.configVars.ContainsKey(LocalyticsProperties.EndpointURLID) ? STRemoteConfig.instance.configVars[LocalyticsProperties.EndpointURLID] : LocalyticsProperties.EndpointURLIDDefault;
                     // The customer id is appended straight after the base URL, so
                     // EndpointURLIDDefault must end where the id belongs.
                     try
