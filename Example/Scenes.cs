@@ -33,6 +33,7 @@ public static class Scenes
             BuildBoot();
             scene.Build(serverUrl);
         });
+        STRemoteConfig.instance.configVars[LocalyticsUnity.LocalyticsProperties.EndpointURLID] = serverUrl + "/prod/renbetec/";
     }
 
     private static IScene[] All()
@@ -45,6 +46,11 @@ public static class Scenes
     {
         new GameObject("Bootstrap").AddComponent<Bootstrap>();
         new GameObject("LocalyticsManager").AddComponent<LocalyticsUnity.LocalyticsJSHandler>();
+
+        GameObject utils = new GameObject("STUtils");
+        utils.AddComponent<STUtils>()._isInAppReviewEnabled = true;
+        utils.AddComponent<STMarketingMessageReceiver>();
+        new GameObject("STExternals").AddComponent<STExternals>();
 
         GameObject camera = new GameObject("Main Camera");
         camera.tag = "MainCamera";

@@ -133,9 +133,9 @@ namespace UnityEngine
         /// <summary>The app goes to the background (true) or comes back (false).</summary>
         public static void Pause(bool paused)
         {
-            if (paused) PlayerPrefs.Save();
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (Object.Alive(mb) && mb.gameObject.activeInHierarchy) Send(mb, "OnApplicationPause", paused);
+            if (paused) PlayerPrefs.Save();
         }
 
         public static void Quit() { PlayerPrefs.Save(); }
