@@ -79,7 +79,7 @@ public class StringsDeserializer
                         {
                             // A literal backslash-n in the data becomes a real line break on the
                             // current platform.
-                            parts[i] = parts[i].Replace(@"\n", Environment.NewLine);
+                            parts[i] = parts[i].Replace(@"\n", System.Environment.NewLine);
                         }
 
                         // A missing or empty cell is stored as an empty string, which GetText

@@ -98,6 +98,9 @@ public class DressingManager : MonoBehaviour
         {
             Singleton<IAPManager>.Instance.OnUnlockedFreemium += IAPManager_OnUnlockedFreemium;
         }
+        List<ClothingItem> clothing = new List<ClothingItem>();
+        Singleton<InventoryManager>.Instance.All(clothing);
+        LoadModel(clothing);
     }
 
     private void OnDestroy()

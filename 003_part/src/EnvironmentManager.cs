@@ -68,6 +68,7 @@ public class EnvironmentManager : MonoBehaviour
         { 
             m_draggingItem = false; 
         };
+        m_inputHandler.OnSwiped += SwipeEnvironmentInteraction;
         
         m_cameraTarget.position = m_currentEnvironment.Midground;
         

@@ -1,6 +1,6 @@
 // Stand-in for Unity (not Unity's code): cameras, lights, sound sources, box colliders with
-// Physics.Raycast, ambient light settings and the canvas. Nothing is rendered or heard; a sound
-// that plays writes one log line.
+// Physics.Raycast, ambient light settings, renderers and the canvas. Nothing is rendered or
+// heard; a sound that plays writes one log line.
 using System;
 
 namespace UnityEngine
@@ -194,5 +194,22 @@ namespace UnityEngine
         public int right;
         public int top;
         public int bottom;
+    }
+
+    /// <summary>Draws nothing; material is this renderer's own copy of sharedMaterial, made on first use.</summary>
+    public class Renderer : Component
+    {
+        public Material sharedMaterial;
+        [NonSerialized] private bool ownMaterial;
+
+        public Material material
+        {
+            get
+            {
+                if (!ownMaterial) sharedMaterial = sharedMaterial == null ? new Material() : new Material(sharedMaterial);
+                ownMaterial = true;
+                return sharedMaterial;
+            }
+        }
     }
 }

@@ -129,7 +129,7 @@ public class LocalisationTests : GameTest
         List<StringItemDefinition> strings = StringsDeserializer.Deserialize(Stream(
             "|^ID^Tags^en^fr\n|^Two^T^One\\nTwo^Un^extra|\n|^^T^no id^\n|^Empty^T^^\n"));
         Assert.Equal(new[] { "Two", "Empty" }, strings.Select(s => s.Key));
-        Assert.Equal("One" + Environment.NewLine + "Two", strings[0].Translations["en"]);
+        Assert.Equal("One" + System.Environment.NewLine + "Two", strings[0].Translations["en"]);
         Assert.Equal(2, strings[0].Translations.Count);
         Assert.Equal(string.Empty, strings[1].Translations["fr"]);
     }
