@@ -70,7 +70,8 @@ public static class Program
         if (type == LogType.Exception && !string.IsNullOrEmpty(stackTrace)) Console.WriteLine(stackTrace);
     }
 
-    private static void Run(string line)
+    /// <summary>Runs one stdin verb line (the tests play lines too).</summary>
+    public static void Run(string line)
     {
         string[] words = line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
         Func<int, float> number = i => float.Parse(words[i], CultureInfo.InvariantCulture);

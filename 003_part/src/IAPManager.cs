@@ -11,16 +11,21 @@ public class IAPManager : Singleton<IAPManager>
         get { return true; }
     }
 
-    public static bool FreemiumUnlocked = false;
+    public static bool FreemiumUnlocked
+    {
+        get { return Instance.m_freemiumUnlocked; }
+    }
 
     public event System.Action OnUnlockedFreemium;
+
+    private bool m_freemiumUnlocked = false;
 
     /// <summary>
     /// Unlocks the freemium clothing for this run and tells the listeners. Only tests call it.
     /// </summary>
     public void UnlockFreemium()
     {
-        FreemiumUnlocked = true;
+        m_freemiumUnlocked = true;
         if (OnUnlockedFreemium != null)
             OnUnlockedFreemium();
     }

@@ -31,31 +31,6 @@ public class BookShelfTests : GameTest
         UnityHost.Run(1);
     }
 
-    /// <summary>Two fingers down at the centre, both moved by move, then up.</summary>
-    private static void Swipe(Vector2 move)
-    {
-        Vector2 c = new Vector2(512, 384);
-        foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Moved, TouchPhase.Ended })
-        {
-            Vector2 at = phase == TouchPhase.Began ? c : c + move;
-            UnityHost.SetTouches(new Touch { position = at, phase = phase }, new Touch { fingerId = 1, position = at + new Vector2(80, 0), phase = phase });
-            UnityHost.RunFrame();
-        }
-        UnityHost.SetTouches();
-        UnityHost.RunFrames(2);
-    }
-
-    private static void Tap(float x, float y)
-    {
-        foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Ended })
-        {
-            UnityHost.SetTouches(new Touch { position = new Vector2(x, y), phase = phase });
-            UnityHost.RunFrame();
-        }
-        UnityHost.SetTouches();
-        UnityHost.RunFrame();
-    }
-
     /// <summary>Taps item index of the shelf; returns the gate it opens and the move that passes it.</summary>
     private static BookShelfParentGate OpenGate(int index, out Vector2 pass)
     {
@@ -229,22 +204,22 @@ public class BookShelfTests : GameTest
         Assert.StartsWith("Swipe", gate.instructions.text);
         Assert.Same(Products[2].iconImage, gate.icon.material.mainTexture);
 
-        Swipe(-pass);
-        UnityHost.RunFrame();
+        Play($"swipe2 {-pass.x} {-pass.y}");
+        UnityHost.RunFrames(2);
         Assert.True(gate != null);
         Assert.NotEqual(0, gate.GetComponent<ParentGateGeneric>().panelRectTransform.anchoredPosition.x);
-        Swipe(pass);
+        Play($"swipe2 {pass.x} {pass.y}");
         Assert.True(Logged("Application.OpenURL: market://details?id=com.example.puzzlerack"));
         Assert.True(gate == null);
 
         gate = OpenGate(0, out pass);
-        Tap(512, 384);
+        Play($"tap 512 384");
         Assert.True(gate != null);
-        Tap(50, 50);
+        Play($"tap 50 50");
         Assert.True(gate == null);
         gate = OpenGate(0, out pass);
-        UnityHost.PressKey(KeyCode.Escape);
-        UnityHost.RunFrames(2);
+        Play($"key escape");
+        UnityHost.RunFrame();
         Assert.True(gate == null);
     }
 
@@ -257,24 +232,20 @@ public class BookShelfTests : GameTest
         Camera.main.GetComponent<InputHandler>().OnPressed += p => presses++;
         Vector2 pass;
         OpenGate(1, out pass);
-        UnityHost.SetMouse(new Vector2(512, 384), true, true);
-        UnityHost.RunFrame();
-        UnityHost.SetMouse(new Vector2(512, 384) + pass, true, true);
-        UnityHost.RunFrame();
-        UnityHost.SetMouse(Vector2.zero, false, false);
-        UnityHost.RunFrames(3);
+        Play($"mouse2 {pass.x} {pass.y}");
+        UnityHost.RunFrames(2);
         NoInternet panel = UnityEngine.Object.FindObjectOfType<NoInternet>();
         Assert.Equal(Singleton<LocalisationManager>.Instance.GetText("NoInternet"), panel.noInternetMessageText.text);
         Assert.False(Logged("Application.OpenURL"));
         Assert.Equal(0, Time.timeScale);
         presses = 0;
-        Tap(50, 50);
+        Play($"tap 50 50");
         Assert.Equal(0, presses);
 
         panel.fadeTapped();
         UnityHost.RunFrame();
         Assert.Equal(1, Time.timeScale);
-        Tap(50, 50);
+        Play($"tap 50 50");
         Assert.Equal(1, presses);
     }
 }

@@ -30,6 +30,12 @@ public abstract class GameTest : IDisposable
         Application.logMessageReceived += (message, stack, type) => Log.Add(message);
     }
 
+    /// <summary>One Example stdin line (tap, drag, swipe2, ...), as a player types it.</summary>
+    protected static void Play(FormattableString line)
+    {
+        Program.Run(FormattableString.Invariant(line));
+    }
+
     protected bool Logged(string text)
     {
         return Log.Any(line => line.Contains(text));

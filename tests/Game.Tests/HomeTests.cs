@@ -11,7 +11,6 @@ public class HomeTests : GameTest
 
     private static void Load()
     {
-        IAPManager.FreemiumUnlocked = false;
         Scenes.Load("home", null);
         UnityHost.Run(2);
     }
@@ -26,25 +25,14 @@ public class HomeTests : GameTest
         return Camera.main.WorldToScreenPoint(go.transform.position + offset);
     }
 
+    private static void Drag(Vector2 from, Vector2 to)
+    {
+        Play($"drag {from.x} {from.y} {to.x} {to.y}");
+    }
+
     private static string[] Shown(string carrousel)
     {
         return Find(carrousel).GetComponentsInChildren<CosmeticEquipment>().Select(c => c.name.Replace("(Clone)", "") + (c.Locked ? "*" : "")).ToArray();
-    }
-
-    /// <summary>One finger down at from, moved to to over 8 frames, then up, as the Example's drag.</summary>
-    private static void Drag(Vector2 from, Vector2 to)
-    {
-        UnityHost.SetTouches(new Touch { position = from, phase = TouchPhase.Began });
-        UnityHost.RunFrame();
-        for (int i = 1; i <= 8; i++)
-        {
-            UnityHost.SetTouches(new Touch { position = Vector2.Lerp(from, to, i / 8f), phase = TouchPhase.Moved });
-            UnityHost.RunFrame();
-        }
-        UnityHost.SetTouches(new Touch { position = to, phase = TouchPhase.Ended });
-        UnityHost.RunFrame();
-        UnityHost.SetTouches();
-        UnityHost.RunFrame();
     }
 
     [Fact]

@@ -9,13 +9,6 @@ public class MarketingTests : GameTest
         return GameObject.Find(name).GetComponent<Text>().text;
     }
 
-    private void Tap(float x)
-    {
-        UnityHost.SetTouches(new Touch { position = new Vector2(x, 300), phase = TouchPhase.Began });
-        UnityHost.RunFrame();
-        UnityHost.SetTouches();
-    }
-
     [Fact]
     public void ATapLogsAnEventOnTheRightHalfAndAPurchaseOnTheLeft()
     {
@@ -24,14 +17,14 @@ public class MarketingTests : GameTest
         Assert.True(Logged("Localytics.TagEvent: payment {product=test_product, price=1, currency=USD}"));
         Log.Clear();
 
-        Tap(800);
+        Play($"tap 800 300");
         Assert.Equal(new[] { "Localytics.TagEvent: demo event {demo_key=demo_value}" }, Log.FindAll(l => l.StartsWith("Localytics.TagEvent")));
         Assert.Equal("Log event\nsent", Text("LogEventText"));
         UnityHost.Run(1.1f);
         Assert.Equal("Tap to\nlog event", Text("LogEventText"));
 
         Log.Clear();
-        Tap(100);
+        Play($"tap 100 300");
         Assert.Equal(new[] { "Localytics.TagEvent: payment {product=test_product, price=1, currency=USD}" }, Log.FindAll(l => l.StartsWith("Localytics.TagEvent")));
         Assert.Equal("Purchase\nevent sent", Text("PurchaseText"));
     }
