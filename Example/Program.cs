@@ -218,7 +218,7 @@ public static class Program
         RawImage raw = go.GetComponent<RawImage>();
         if (raw != null && raw.texture != null) line += " texture " + raw.texture.name;
         Graphic graphic = go.GetComponent<Graphic>();
-        if (graphic != null && graphic.material != null && graphic.material.mainTexture != null) line += " material " + graphic.material.mainTexture.name;
+        if (graphic != null && graphic.material != null && graphic.material.mainTexture != null) line += " material " + (graphic.material.mainTexture.name == "" ? "(unnamed)" : graphic.material.mainTexture.name);
         Image image = go.GetComponent<Image>();
         if (image != null && image.sprite != null) line += " sprite " + image.sprite.name;
         Console.WriteLine(line);
