@@ -61,11 +61,7 @@ namespace UnityEngine
 
     public class Font : Object { }
 
-    public class AudioClip : Object
-    {
-        /// <summary>Seconds, from a WAV header's data size and byte rate.</summary>
-        public float length { get; internal set; }
-    }
+    public class AudioClip : Object { }
 
     public class Material : Object
     {
@@ -159,12 +155,7 @@ namespace UnityEngine
                 return type == typeof(Sprite) ? new Sprite { texture = texture } : (Object)texture;
             }
             if (fontExtensions.Contains(extension)) return new Font();
-            if (audioExtensions.Contains(extension))
-            {
-                int byteRate = bytes.Length >= 44 ? BitConverter.ToInt32(bytes, 28) : 0;
-                int dataSize = bytes.Length >= 44 ? BitConverter.ToInt32(bytes, 40) : 0;
-                return new AudioClip { length = byteRate > 0 ? (float)dataSize / byteRate : 0 };
-            }
+            if (audioExtensions.Contains(extension)) return new AudioClip();
             return null;
         }
     }

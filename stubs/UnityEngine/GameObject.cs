@@ -45,8 +45,6 @@ namespace UnityEngine
             if (was != activeInHierarchy) UnityHost.ActiveChanged(this);
         }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
-
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
         public Component AddComponent(Type type)
@@ -82,12 +80,6 @@ namespace UnityEngine
             foreach (Component c in components)
                 if (c is T && Alive(c)) found.Add((T)(object)c);
             return found.ToArray();
-        }
-
-        public T GetComponentInChildren<T>()
-        {
-            T[] all = GetComponentsInChildren<T>();
-            return all.Length > 0 ? all[0] : default(T);
         }
 
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
@@ -167,12 +159,10 @@ namespace UnityEngine
             set { gameObjectValue.tag = value; }
         }
 
-        public bool CompareTag(string tag) { return gameObjectValue.CompareTag(tag); }
         public T GetComponent<T>() { return gameObjectValue.GetComponent<T>(); }
         public Component GetComponent(Type type) { return gameObjectValue.GetComponent(type); }
         public Component GetComponent(string type) { return gameObjectValue.GetComponent(type); }
         public T[] GetComponents<T>() { return gameObjectValue.GetComponents<T>(); }
-        public T GetComponentInChildren<T>() { return gameObjectValue.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return gameObjectValue.GetComponentsInChildren<T>(includeInactive); }
         public Component GetComponentInParent(Type type) { return gameObjectValue.GetComponentInParent(type); }
         public T GetComponentInParent<T>() { return gameObjectValue.GetComponentInParent<T>(); }
@@ -250,37 +240,10 @@ namespace UnityEngine
             return StartCoroutine((IEnumerator)UnityHost.Call(this, UnityHost.FindMessage(GetType(), methodName, null), null));
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null) routine.done = true;
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in UnityHost.coroutines)
-                if (co.owner == this && co.stack.Contains(routine)) co.done = true;
-        }
-
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine co in UnityHost.coroutines)
-                if (ReferenceEquals(co.owner, this)) co.done = true;
-        }
-
         /// <summary>Calls the method of that name after time seconds of game time.</summary>
         public void Invoke(string methodName, float time)
         {
             UnityHost.invokes.Add(new UnityHost.Invocation { owner = this, method = methodName, due = Time.time + time });
-        }
-
-        public void CancelInvoke()
-        {
-            UnityHost.invokes.RemoveAll(i => ReferenceEquals(i.owner, this));
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return UnityHost.invokes.Exists(i => ReferenceEquals(i.owner, this) && i.method == methodName);
         }
     }
 }

@@ -15,12 +15,12 @@ namespace UnityEngine.Networking
     {
         private static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         private readonly string method;
+        private string body;
 
         public string url { get; private set; }
         public bool isDone { get; private set; }
         public bool isNetworkError { get; private set; }
         public string error { get; private set; }
-        public long responseCode { get; private set; }
         public DownloadHandler downloadHandler { get; private set; }
 
         private UnityWebRequest(string url, string method)
@@ -38,8 +38,6 @@ namespace UnityEngine.Networking
             return request;
         }
 
-        private string body;
-
         public object Send()
         {
             try
@@ -49,9 +47,8 @@ namespace UnityEngine.Networking
                 message.Content = new StringContent(body ?? string.Empty, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded");
                 using (HttpResponseMessage response = client.SendAsync(message).GetAwaiter().GetResult())
                 {
-                    responseCode = (long)response.StatusCode;
                     downloadHandler.text = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
-                    if (responseCode >= 400) error = "HTTP/1.1 " + responseCode + " " + response.ReasonPhrase;
+                    if ((int)response.StatusCode >= 400) error = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
                 }
             }
             catch (Exception e)

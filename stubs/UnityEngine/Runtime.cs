@@ -13,7 +13,6 @@ namespace UnityEngine
 
         public static float time { get; private set; }
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get { return frameTime; } }
         public static float realtimeSinceStartup { get; private set; }
         public static int frameCount { get; private set; }
         public static float timeScale = 1f;
@@ -69,7 +68,6 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button) { return buttons[button]; }
         public static bool GetMouseButtonDown(int button) { return buttons[button] && !previousButtons[button]; }
-        public static bool GetMouseButtonUp(int button) { return !buttons[button] && previousButtons[button]; }
 
         /// <summary>Only the default "Fire1" button: the left mouse button.</summary>
         public static bool GetButton(string buttonName) { return buttonName == "Fire1" && buttons[0]; }
@@ -117,28 +115,25 @@ namespace UnityEngine
                         if (parts.Length != 3) continue;
                         string key = Uri.UnescapeDataString(parts[1]);
                         string value = Uri.UnescapeDataString(parts[2]);
-                        values[key] = parts[0] == "i" ? int.Parse(value) : parts[0] == "f" ? float.Parse(value, System.Globalization.CultureInfo.InvariantCulture) : (object)value;
+                        values[key] = parts[0] == "i" ? int.Parse(value) : (object)value;
                     }
                 return values;
             }
         }
 
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
-        public static void DeleteKey(string key) { Values.Remove(key); }
         public static void DeleteAll() { Values.Clear(); }
 
         public static void SetInt(string key, int value) { Values[key] = value; }
-        public static void SetFloat(string key, float value) { Values[key] = value; }
         public static void SetString(string key, string value) { Values[key] = value; }
 
         public static int GetInt(string key, int defaultValue = 0) { object v; return Values.TryGetValue(key, out v) && v is int ? (int)v : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0) { object v; return Values.TryGetValue(key, out v) && v is float ? (float)v : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { object v; return Values.TryGetValue(key, out v) && v is string ? (string)v : defaultValue; }
 
         public static void Save()
         {
             if (values == null) return;
-            File.WriteAllLines(FilePath, values.Select(pair => (pair.Value is int ? "i" : pair.Value is float ? "f" : "s") + "\t" + Uri.EscapeDataString(pair.Key) + "\t" +
+            File.WriteAllLines(FilePath, values.Select(pair => (pair.Value is int ? "i" : "s") + "\t" + Uri.EscapeDataString(pair.Key) + "\t" +
                 Uri.EscapeDataString(Convert.ToString(pair.Value, System.Globalization.CultureInfo.InvariantCulture))));
         }
 

@@ -98,7 +98,7 @@ namespace UnityEngine
             get
             {
                 foreach (Component c in UnityHost.ActiveComponents())
-                    if (c is Camera && ((Camera)c).enabled && c.CompareTag("MainCamera")) return (Camera)c;
+                    if (c is Camera && ((Camera)c).enabled && c.tag == "MainCamera") return (Camera)c;
                 return null;
             }
         }
@@ -134,8 +134,6 @@ namespace UnityEngine
 
     public class Light : Behaviour
     {
-        public Color color = Color.white;
-        public float intensity = 1f;
     }
 
     public class AudioSource : Behaviour
@@ -143,17 +141,11 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public bool loop;
-        private float endTime = -1;
-
-        public bool isPlaying { get { return endTime >= 0 && (loop || Time.time < endTime); } }
 
         public void Play()
         {
-            endTime = Time.time + (clip == null ? 0 : clip.length);
             Debug.Log("AudioSource.Play: " + (clip == null ? "(no clip)" : clip.name) + " on " + name);
         }
-
-        public void Stop() { endTime = -1; }
     }
 
     public static class RenderSettings

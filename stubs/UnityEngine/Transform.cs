@@ -22,8 +22,6 @@ namespace UnityEngine
         }
 
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-        public int childCount { get { return children.Count; } }
-        public Transform GetChild(int index) { return children[index]; }
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
         public Transform Find(string name)
@@ -58,25 +56,10 @@ namespace UnityEngine
             parentTransform.children.Add(this);
         }
 
-        public int GetSiblingIndex() { return parentTransform == null ? 0 : parentTransform.children.IndexOf(this); }
-
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.parentTransform)
-                if (t == parent) return true;
-            return false;
-        }
-
         public Vector3 localPosition
         {
             get { return localPositionValue; }
             set { localPositionValue = value; }
-        }
-
-        public Quaternion localRotation
-        {
-            get { return localRotationValue; }
-            set { localRotationValue = value; }
         }
 
         public Vector3 localScale
@@ -124,8 +107,6 @@ namespace UnityEngine
         {
             if (worldPosition != position) rotation = Quaternion.LookRotation(worldPosition - position);
         }
-
-        public void Translate(Vector3 translation) { position = position + translation; }
 
         /// <summary>AddComponent&lt;RectTransform&gt; swaps the plain Transform for a RectTransform.</summary>
         internal RectTransform BecomeRect()
