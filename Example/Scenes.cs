@@ -36,6 +36,16 @@ public static class Scenes
         STRemoteConfig.instance.configVars[LocalyticsUnity.LocalyticsProperties.EndpointURLID] = serverUrl + "/prod/renbetec/";
     }
 
+    /// <summary>A UI object at (x, y) in its parent, w by h, carrying T.</summary>
+    public static T Ui<T>(string name, Transform parent, float x, float y, float w, float h) where T : Component
+    {
+        RectTransform rect = new GameObject(name).AddComponent<RectTransform>();
+        rect.SetParent(parent, false);
+        rect.anchoredPosition = new Vector2(x, y);
+        rect.sizeDelta = new Vector2(w, h);
+        return rect.gameObject.AddComponent<T>();
+    }
+
     private static IScene[] All()
     {
         return typeof(Scenes).Assembly.GetTypes().Where(t => typeof(IScene).IsAssignableFrom(t) && !t.IsInterface)

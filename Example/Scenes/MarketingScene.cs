@@ -11,9 +11,7 @@ public class MarketingScene : IScene
 
     public void Build(string serverUrl)
     {
-        GameObject canvas = new GameObject("Canvas");
-        canvas.AddComponent<RectTransform>();
-        canvas.AddComponent<Canvas>();
+        Transform canvas = Scenes.Ui<Canvas>("Canvas", null, 0, 0, 1024, 768).transform;
 
         MarketingDemo demo = new GameObject("MarketingDemo").AddComponent<MarketingDemo>();
         demo._purchaseTextComponent = Label(canvas, "PurchaseText", -256, "Tap to log\npurchase");
@@ -22,14 +20,9 @@ public class MarketingScene : IScene
         new GameObject("JavascriptTest").AddComponent<JavascriptTest>();
     }
 
-    private static Text Label(GameObject canvas, string name, float x, string text)
+    private static Text Label(Transform canvas, string name, float x, string text)
     {
-        GameObject label = new GameObject(name);
-        RectTransform rect = label.AddComponent<RectTransform>();
-        rect.SetParent(canvas.transform, false);
-        rect.anchoredPosition = new Vector2(x, 0);
-        rect.sizeDelta = new Vector2(400, 200);
-        Text component = label.AddComponent<Text>();
+        Text component = Scenes.Ui<Text>(name, canvas, x, 0, 400, 200);
         component.text = text;
         return component;
     }

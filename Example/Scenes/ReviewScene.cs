@@ -13,14 +13,9 @@ public class ReviewScene : IScene
     {
         new GameObject("STInAppReview").AddComponent<STInAppReview>();
 
-        GameObject canvas = new GameObject("Canvas");
-        canvas.AddComponent<RectTransform>();
-        canvas.AddComponent<Canvas>();
-        GameObject status = new GameObject("StatusText");
-        status.AddComponent<RectTransform>().sizeDelta = new Vector2(600, 200);
-        status.transform.SetParent(canvas.transform, false);
+        Transform canvas = Scenes.Ui<Canvas>("Canvas", null, 0, 0, 1024, 768).transform;
 
         Demo_InAppReview demo = new GameObject("Demo_InAppReview").AddComponent<Demo_InAppReview>();
-        demo._textBlock = status.AddComponent<Text>();
+        demo._textBlock = Scenes.Ui<Text>("StatusText", canvas, 0, 0, 600, 200);
     }
 }
