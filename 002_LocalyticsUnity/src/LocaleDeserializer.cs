@@ -38,9 +38,8 @@ public class LocaleDeserializer
 					parts[i] = parts[i].Trim(new char[] { '|' });
 				}
 
-				// A row with a single cell throws IndexOutOfRangeException here, outside the try
-				// block.
-				if (string.IsNullOrEmpty(parts[0]) || string.IsNullOrEmpty(parts[1]))
+				// A blank row, or one with a single cell, is skipped here like an empty cell.
+				if (parts.Length < 2 || string.IsNullOrEmpty(parts[0]) || string.IsNullOrEmpty(parts[1]))
 				{
 					Debug.LogWarningFormat("LocaleDeserialize::Deserialize - Empty cell contents encountered in Locales text file at line '{0}' - Skipping.", lineNumber);
 					continue;

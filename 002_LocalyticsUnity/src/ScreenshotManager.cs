@@ -89,15 +89,23 @@ public class ScreenshotManager : Singleton<ScreenshotManager>
         else if (Application.platform == RuntimePlatform.WindowsEditor)
         {
             // The editor-only path writes the file and then opens it with the default viewer.
-            File.WriteAllBytes(path, bytes);
+            try
+            {
+                File.WriteAllBytes(path, bytes);
 
-            System.Diagnostics.Process.Start(path);
+                System.Diagnostics.Process.Start(path);
 
-            status = Status.Saved;
+                status = Status.Saved;
+            }
+            catch (Exception e)
+            {
+                exception = e;
+                status = Status.Exception;
+            }
         }
 
-        // Any other platform reports Pending. Exception is never filled in.
-        if (callback != null) { callback(new SaveImageResult() { Status = status, Path = path }); }
+        // Any other platform reports Pending. Exception is filled in only when the editor's write fails.
+        if (callback != null) { callback(new SaveImageResult() { Status = status, Path = path, Exception = exception }); }
     }
 
     private IEnumerator Wait(float delay)

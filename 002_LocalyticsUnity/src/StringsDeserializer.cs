@@ -52,8 +52,8 @@ public class StringsDeserializer
 
                     StringItemDefinition def = new StringItemDefinition();
 
-                    // A row with fewer than three cells throws here, and the caller then drops the
-                    // whole table.
+                    // ProcessParts has skipped rows with fewer than three cells, so the ID and tags
+                    // are there.
                     def.Key = parts[StringsDeserializer.IDIndex];
                     def.Tags = parts[StringsDeserializer.TagsIndex];
 
@@ -109,7 +109,7 @@ public class StringsDeserializer
             parts[i] = parts[i].Trim(new char[] { '|' });
         }
 
-        // Return true, unless the ID is empty - in that case return false.
-        return !string.IsNullOrEmpty(parts[IDIndex]);
+        // Return true, unless the row has no tags cell or the ID is empty - in that case return false.
+        return parts.Length > TagsIndex && !string.IsNullOrEmpty(parts[IDIndex]);
     }
 }

@@ -122,12 +122,12 @@ public class LocalisationTests : GameTest
     public void TheDeserializersSkipTheHeaderAndBadRowsAndTrimPipes()
     {
         Dictionary<SystemLanguage, LocaleSetting> locales = LocaleDeserializer.Deserialize(Stream(
-            "Language^Locale^Name\n|English^en^English|\nKlingon^tlh^Klingon\n^xx^Nobody\nFrench^fr\nGerman^de^Deutsch\n"));
+            "Language^Locale^Name\n|English^en^English|\n\nSpanish\nKlingon^tlh^Klingon\n^xx^Nobody\nFrench^fr\nGerman^de^Deutsch\n"));
         Assert.Equal(new[] { SystemLanguage.English, SystemLanguage.German }, locales.Keys.OrderBy(k => k));
         Assert.Equal("English", locales[SystemLanguage.English].Language);
 
         List<StringItemDefinition> strings = StringsDeserializer.Deserialize(Stream(
-            "|^ID^Tags^en^fr\n|^Two^T^One\\nTwo^Un^extra|\n|^^T^no id^\n|^Empty^T^^\n"));
+            "|^ID^Tags^en^fr\n|^Two^T^One\\nTwo^Un^extra|\n\nSolo\n|^Short\n|^^T^no id^\n|^Empty^T^^\n"));
         Assert.Equal(new[] { "Two", "Empty" }, strings.Select(s => s.Key));
         Assert.Equal("One" + System.Environment.NewLine + "Two", strings[0].Translations["en"]);
         Assert.Equal(2, strings[0].Translations.Count);

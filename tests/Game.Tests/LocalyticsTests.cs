@@ -25,7 +25,9 @@ public class LocalyticsTests : GameTest
         links.Parse("deeplink://probe/com.app?a=1&b=2").Execute();
         Assert.Equal("probe", Probe.Last.Command);
         Assert.Equal("com.app", Probe.Last.Base);
-        Assert.Equal(new Dictionary<string, string> { { "a", "1" }, { "1", "b" }, { "b", "2" } }, Probe.Last);
+        Assert.Equal(new Dictionary<string, string> { { "a", "1" }, { "b", "2" } }, Probe.Last);
+        links.Parse("deeplink://probe/com.app?a=x&b=x&c=y").Execute();
+        Assert.Equal(new Dictionary<string, string> { { "a", "x" }, { "b", "x" }, { "c", "y" } }, Probe.Last);
         links.Parse("deeplink://probe/x/y").Execute();
         Assert.Equal("x", Probe.Last.Base);
 
@@ -59,7 +61,7 @@ public class LocalyticsTests : GameTest
         InboxCampaign.InboxCampaigns.Clear();
         GameObject receiver = LocalyticsReceiverFactory.Construct("Localytics_Object");
         receiver.SendMessage("RecieveCampaign", "{\"type\":\"cross-sell\",\"id\":\"7\",\"colour\":\"red,true\"}");
-        receiver.SendMessage("RecieveCampaign", "{\"type\":\"up-sell\",\"id\":\"7\",\"colour\":\"blue\"}");
+        receiver.SendMessage("RecieveCampaign", "{\"type\":\"up-sell\",\"id\":\"7\",\"colour\":\"blue\",\"size\":\",\"}");
         receiver.SendMessage("RecieveCampaign", "{\"type\":\"Cross-Sell\",\"id\":\"8\"}");
         receiver.SendMessage("RecieveCampaign", "{\"type\":\"news-widget\",\"id\":\"x\"}");
         receiver.SendMessage("RecieveCampaign", "{\"type\":\"news-widget\"}");
@@ -69,6 +71,7 @@ public class LocalyticsTests : GameTest
         Assert.Equal(InboxCampaign.InboxCampaignType.UpSell, campaign.CampaignType);
         Assert.Equal("blue", campaign.Attributes["colour"].Value);
         Assert.False(campaign.Attributes["colour"].OverridIdUserSet);
+        Assert.Equal(string.Empty, campaign.Attributes["size"].Value);
         Assert.True(Logged("Invalid campaign type: Cross-Sell"));
         Assert.True(Logged("Failed to parse campaign ID"));
         Assert.True(Logged("Invalid campaign!"));

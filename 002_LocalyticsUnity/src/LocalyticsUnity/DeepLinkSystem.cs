@@ -123,10 +123,9 @@ namespace LocalyticsUnity
                     string[] _ss = _splitString[1].Split(_paramSeperators);
                     _deepLinkParams.Base = _ss[0];
 
-                    // i and j both advance by one, so pairs are read as (a,1), (1,b), (b,2), and
-                    // the value of one pair becomes the next key. A repeated key makes
-                    // Dictionary.Add throw.
-                    for (int i = 1, j = 2; (i < _ss.Length && j < _ss.Length); ++i, ++j)
+                    // i and j both advance by two, so pairs are read as (a,1), (b,2). A repeated
+                    // key makes Dictionary.Add throw.
+                    for (int i = 1, j = 2; (i < _ss.Length && j < _ss.Length); i += 2, j += 2)
                     {
                         Debug.Log(string.Format("Adding Parameter: key[{0}] value[{1}]", _ss[i], _ss[j]));
                             _deepLinkParams.Add(_ss[i], _ss[j]);

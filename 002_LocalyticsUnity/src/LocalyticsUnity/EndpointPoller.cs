@@ -37,10 +37,15 @@ namespace LocalyticsUnity
                     {
                         Debug.LogError("EndpointPoller - failed to get Customer ID");
                         Debug.LogException(e);
-                        endpointURL += "1234567890";
+                        endpointURL = null;
                     }
 
-
+                    // Without the customer id there is nothing to ask for; the next poll tries again.
+                    if (endpointURL == null)
+                    {
+                        yield return new WaitForSeconds(waitTimeMS / 1000f);
+                        continue;
+                    }
 
                     // Beging a http request to the endpoint
                     UnityEngine.Networking.UnityWebRequest request = UnityEngine.Networking.UnityWebRequest.Post(endpointURL, string.Empty);
@@ -91,6 +96,8 @@ namespace LocalyticsUnity
                     {
                         Debug.LogError("Localytics Endpoint - Download Failed with error: " + request.error);
                     }
+
+                    request.Dispose();
                 }
 
                 // Put the polling coroutine on halt while we wait for the next polling interval

@@ -103,10 +103,10 @@ namespace LocalyticsUnity
                 foreach (DictionaryEntry entry in jsonCampaign)
                 {
                     InboxCampaignValue value = new InboxCampaignValue();
-                    // An empty or all-comma value leaves x empty, so x[0] throws. Non-string
-                    // values also fail the cast.
+                    // An empty or all-comma value leaves x empty and is kept as an empty string.
+                    // Non-string values fail the cast.
                     string[] x = ((string)entry.Value).Split(splitDelimiter, System.StringSplitOptions.RemoveEmptyEntries);
-                    value.Value = x[0];
+                    value.Value = x.Length > 0 ? x[0] : string.Empty;
                     if (x.Length > 1)
                     {
                         value.OverridIdUserSet = x[1].Equals("true", System.StringComparison.OrdinalIgnoreCase);

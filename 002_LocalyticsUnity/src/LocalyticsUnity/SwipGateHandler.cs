@@ -94,6 +94,11 @@ public class SwipGateHandler : Singleton<SwipGateHandler>, ISwipeGateService
 
     void SetPropertiesNative ()
     {
+        // As in ShowSwipeGate, there is no plugin to tell in the editor.
+        if (Application.isEditor) {
+            return;
+        }
+
         AndroidJavaClass pluginClassInstance  = new AndroidJavaClass ("com.privetec.swipegate.SwipeGate");
         pluginClassInstance.SetStatic<int> ("_textColor", (int)ColorToUInt(_properties.TextColor));
         pluginClassInstance.SetStatic<int> ("_containerColor", (int)ColorToUInt(_properties.ContainerColor));
