@@ -315,7 +315,7 @@ public class AnalyticsManager : Singleton<AnalyticsManager> {
     }
 
     public void PaintingBeginActivity() {
-        StartActivity("com.st.miffy.scooterActivity");
+        StartActivity("com.st.miffy.paintingActivity");
 
         LocalyticsUnity.Localytics.TagScreen("painting_activity");
     }

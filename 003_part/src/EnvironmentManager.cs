@@ -137,8 +137,11 @@ public class EnvironmentManager : MonoBehaviour
             OnBeginTransition(new EnvironmentTransitionEventArgs(m_currentEnvironment));
             OnEndTransition(); 
             
-            m_character.transform.position = m_currentEnvironment.SpawnPoint.position;
-            m_character.transform.rotation = m_currentEnvironment.SpawnPoint.rotation;
+            if(m_currentEnvironment.SpawnPoint != null)
+            {
+                m_character.transform.position = m_currentEnvironment.SpawnPoint.position;
+                m_character.transform.rotation = m_currentEnvironment.SpawnPoint.rotation;
+            }
 
             m_character.Move(m_currentEnvironment.Midground, false);
             SetAmbientColor(m_currentEnvironment, false);

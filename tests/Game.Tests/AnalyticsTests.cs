@@ -25,7 +25,7 @@ public class AnalyticsTests : GameTest
         STAnalyticsEvent.Send("plain");
         STAnalyticsEvent.LogPayment("sku", 1.5, "USD");
 
-        Assert.Contains("Localytics.TagEvent: demo {a=2, low=Sleep_007, top=Sleep_050+}", Log);
+        Assert.Contains("Localytics.TagEvent: demo {a=2, low=Sleep_007, top=Sleep_050+, over=Sleep_050+}", Log);
         Assert.Contains("Localytics.TagEvent: plain", Log);
         Assert.Contains("Localytics.TagEvent: payment {product=sku, price=1.5, currency=USD}", Log);
     }
@@ -61,6 +61,8 @@ public class AnalyticsTests : GameTest
         Analytics.SnuffyUpdateCounters(15, 51);
         Analytics.ExitActivity();
         Analytics.ExitActivity();
+        Analytics.PaintingBeginActivity();
+        Analytics.ExitActivity();
         Analytics.DreamStartActivity();
         AnalyticsManager.DreamPayload payload = new AnalyticsManager.DreamPayload();
         payload.Stars["Special"] = 25;
@@ -71,6 +73,7 @@ public class AnalyticsTests : GameTest
         Assert.Contains("Localytics.TagEvent: com.st.miffy.dressingActivity {Hat=Cap, ActivityEnd=ActivityFinished, ActivityFinishedTimer=Minute_002}", Log);
         Assert.Contains("Localytics.TagEvent: com.st.miffy.snuffyActivity {UserThrowCount=Throws: 11-20, MiffyThrowCount=Throws: 51+, ActivityEnd=ActivityExit, ActivityExitTimer=Minute_000}", Log);
         Assert.Single(Log, l => l.StartsWith("Localytics.TagEvent: com.st.miffy.snuffyActivity"));
+        Assert.Contains("Localytics.TagEvent: com.st.miffy.paintingActivity {ActivityEnd=ActivityExit, ActivityExitTimer=Minute_000}", Log);
         Assert.Contains("Localytics.TagEvent: com.st.miffy.dreamActivity {DefaultStars=Count: 0, SpecialStars=Count: 21-30, DefaultShootingStars=Count: 3, SpecialShootingStars=Count: 0, ActivityEnd=ActivitySessionEnded, ActivitySessionEndedTimer=Minute_000}", Log);
     }
 

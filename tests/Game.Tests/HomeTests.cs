@@ -105,6 +105,12 @@ public class HomeTests : GameTest
         Assert.Single(Log, line => line == "Localytics.TagEvent: messaging.miffy_enters_house");
         Assert.Equal(hall, Rooms.CurrentEnvirontment);
         Assert.Equal(hall.SpawnPoint.position, Find("Belvidex").transform.position);
+
+        Environment kitchen = Find("BelvidexKitchen").GetComponent<Environment>();
+        kitchen.SpawnPoint = null;
+        Rooms.MoveToEnvironment(kitchen);
+        Assert.Equal(kitchen, Rooms.CurrentEnvirontment);
+        Assert.Equal(kitchen.SkyColor.ToString(), RenderSettings.ambientSkyColor.ToString());
     }
 
     [Fact]
