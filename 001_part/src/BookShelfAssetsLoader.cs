@@ -117,7 +117,7 @@ public class BookShelfAssetsLoader : MonoBehaviour
 		
 		// Only a fresh download marks the list changed; a cached or failed fetch counts as
 		// unchanged.
-		if(!cacheOperation.fromCache) 
+		if(!noResponse && !cacheOperation.fromCache) 
 		{
 			bookShelfItemUpdated = true;
 			itemsXmlUpdated = true;

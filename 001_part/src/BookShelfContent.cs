@@ -33,7 +33,7 @@ public partial class BookShelfContent : MonoBehaviour
 	GameObject priveTecButton;
 
 	/// <summary>
-	/// A second copy destroys its own GameObject but still takes over Instance, so the newest copy
+	/// A second copy destroys its own GameObject and leaves Instance to the first, so the live copy
 	/// is the one other scripts reach.
 	/// </summary>
 	public virtual void Awake()
@@ -41,6 +41,7 @@ public partial class BookShelfContent : MonoBehaviour
 		if (Instance != null)
 		{
 			Destroy(gameObject);
+			return;
 		}
 		Instance = this;
 	}

@@ -15,6 +15,9 @@ public class BookShelfParentGate : MonoBehaviour
 	public Material iconMaterial;
 
 	public GameObject noInternetPrefab;
+
+	// This gate's own copy of iconMaterial, destroyed with the gate.
+	Material iconMaterialCopy;
 	
 	public virtual void Start()
 	{		
@@ -37,6 +40,7 @@ public class BookShelfParentGate : MonoBehaviour
 			newMaterial.SetTexture("_Mask", iconMask);
 
 			icon.material = newMaterial;
+			iconMaterialCopy = newMaterial;
 		}
 		else
 			Destroy(icon.gameObject.transform.parent.gameObject);
@@ -101,5 +105,11 @@ public class BookShelfParentGate : MonoBehaviour
 		newPanel.transform.localScale = Vector3.one;
 		
 		Destroy(gameObject);
+	}
+
+	public virtual void OnDestroy()
+	{
+		if(iconMaterialCopy != null)
+			Destroy(iconMaterialCopy);
 	}
 }

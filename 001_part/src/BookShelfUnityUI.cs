@@ -23,6 +23,11 @@ public class BookShelfUnityUI : MonoBehaviour {
 		[System.NonSerializedAttribute]
 		public static float lastScrollPosition;
 		private List<GameObject> shelfItems;
+		// The HorizontalLayoutGroup's unscaled spacing and padding, kept at the first layOut.
+		private bool layoutDefaultsKept = false;
+		private float defaultSpacing;
+		private int defaultPaddingLeft;
+		private int defaultPaddingRight;
 
 		/// <summary>
 		/// The parent Canvas and CanvasScaler are looked up here, before layOut needs the scaler's
@@ -106,9 +111,15 @@ public class BookShelfUnityUI : MonoBehaviour {
 				
 				//scale up the default HorizontalLayoutGroup values
 				var horizontalLayoutGroup = ((HorizontalLayoutGroup)contentPanel.gameObject.GetComponent(typeof( HorizontalLayoutGroup) as System.Type));
-				horizontalLayoutGroup.spacing *= scale;
-				horizontalLayoutGroup.padding.left = (int)(horizontalLayoutGroup.padding.left * scale);
-				horizontalLayoutGroup.padding.right = (int)(horizontalLayoutGroup.padding.right * scale);
+				if (!layoutDefaultsKept){
+					layoutDefaultsKept = true;
+					defaultSpacing = horizontalLayoutGroup.spacing;
+					defaultPaddingLeft = horizontalLayoutGroup.padding.left;
+					defaultPaddingRight = horizontalLayoutGroup.padding.right;
+				}
+				horizontalLayoutGroup.spacing = defaultSpacing * scale;
+				horizontalLayoutGroup.padding.left = (int)(defaultPaddingLeft * scale);
+				horizontalLayoutGroup.padding.right = (int)(defaultPaddingRight * scale);
 				
 				//set the bookshelfPanel as the reference resolution height
 				bookShelfPanel.anchoredPosition = Vector2.zero;

@@ -112,6 +112,11 @@ public class BookShelfTests : GameTest
         Assert.Equal(7, Products[0].swerveProductionGameID);
         Assert.Equal("p1", Products[0].swerveProductionAPIKey);
         Assert.Equal("market://x", Products[1].url);
+
+        BookShelfContent content = BookShelfContent.Instance;
+        new GameObject().AddComponent<BookShelfContent>();
+        UnityHost.RunFrame();
+        Assert.Same(content, BookShelfContent.Instance);
     }
 
     [Fact]
@@ -150,6 +155,9 @@ public class BookShelfTests : GameTest
             Assert.Equal(-256 * tier.scale, ui.bookShelfPanel.anchoredPosition.y, 2);
             UnityHost.Run(1);
             Assert.Equal(0, ui.bookShelfPanel.anchoredPosition.y);
+            HorizontalLayoutGroup layout = ui.contentPanel.GetComponent<HorizontalLayoutGroup>();
+            Assert.Equal(20 * tier.scale, layout.spacing, 2);
+            Assert.Equal((int)(40 * tier.scale), layout.padding.left);
             Assert.Equal("shelfSprite" + tier.art, Shelf.GetComponent<Image>().sprite.name);
             BookShelfItem[] items = Items;
             Assert.Equal(3, items.Length);
