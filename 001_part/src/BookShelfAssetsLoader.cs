@@ -37,9 +37,9 @@ public class BookShelfAssetsLoader : MonoBehaviour
 	{
 		screenScale = Screen.height > 1000 ? 3 : Screen.height > 400 ? 2 : 1;
 		if( androidPlatform == AndroidPlatforms.Amazon )
-			itemsXmlUrl = (( (((allProductsUrl + "/items/") + bundleIdentifier) + "/") + "Android.Amazon") + "/") + "items_PARALEL.xml";
+			itemsXmlUrl = allProductsUrl + "/items/" + bundleIdentifier + "/" + "Android.Amazon" + "/" + "items_PARALEL.xml";
 		else
-			itemsXmlUrl = (( (((allProductsUrl + "/items/") + bundleIdentifier) + "/") + "Android.GooglePlay") + "/") + "items_PARALEL.xml";
+			itemsXmlUrl = allProductsUrl + "/items/" + bundleIdentifier + "/" + "Android.GooglePlay" + "/" + "items_PARALEL.xml";
 
 		// A static shelf never downloads anything; fetchAssets returns early for the same reason.
 		if( isBookshelfDynamic == false )
@@ -73,11 +73,10 @@ public class BookShelfAssetsLoader : MonoBehaviour
 		}
 		
 		string fileName = null;
-		string platform = null;
 		HTTP.Request request = null;
 		HTTP.DiskCacheOperation cacheOperation = null;
 		XMLNode itemsNode = null;
-		float time = default(float);
+		float time = 0;
 		StreamReader streamReader = null;
 		FileInfo theSourceFile = null;
 		string xmlText = null;
@@ -86,11 +85,6 @@ public class BookShelfAssetsLoader : MonoBehaviour
 		string panelType = null;
 		bool itemsXmlUpdated = false;
 		
-		if( androidPlatform == AndroidPlatforms.Amazon )
-			platform = "Android.Amazon";
-		else
-			platform = "Android.GooglePlay";
-
 		MonoBehaviour.print("Fetching XML Files...");
 
 		fileName = "items_PARALEL.xml";
@@ -102,7 +96,7 @@ public class BookShelfAssetsLoader : MonoBehaviour
 		time = Time.time;
 		// Waits at most 5 seconds of game time, then carries on with whatever the cache holds; a
 		// newer run also ends the wait.
-		while ((cacheOperation.isDone != true) && (((Time.time - time) < 5) && (internalID == fetchAssetsID))) 
+		while (cacheOperation.isDone != true && ((Time.time - time) < 5) && internalID == fetchAssetsID) 
 		{
 			yield return null;
 		}
@@ -123,8 +117,6 @@ public class BookShelfAssetsLoader : MonoBehaviour
 			itemsXmlUpdated = true;
 		}
 		
-		streamReader = null;
-		theSourceFile = null;
 		// Reads the cached copy even when the fetch failed, so a previous download still drives
 		// the shelf.
 		theSourceFile = new FileInfo(Application.persistentDataPath + "/bscache/XMLs/" + fileName);
@@ -245,7 +237,6 @@ public class BookShelfAssetsLoader : MonoBehaviour
 		}
 		
 		// Make 'items.xml' file equal to 'items_PARALEL.xml'
-		theSourceFile = null;
 		theSourceFile = new FileInfo(Application.persistentDataPath + "/bscache/XMLs/items.xml");
 		// The shelf reads items.xml; it is replaced by the freshly fetched list only when that
 		// list changed or items.xml is absent, so the shelf never sees a half-written file.
@@ -254,7 +245,6 @@ public class BookShelfAssetsLoader : MonoBehaviour
 
 		if( itemsXmlUpdated )
 		{
-			theSourceFile = null;
 			theSourceFile = new FileInfo(Application.persistentDataPath + "/bscache/XMLs/items_PARALEL.xml");
 			if( null != theSourceFile && theSourceFile.Exists )
 			{

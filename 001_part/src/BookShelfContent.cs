@@ -436,7 +436,7 @@ public partial class BookShelfContent : MonoBehaviour
 	/// </summary>
 	public virtual int convertIOSLinkToAppleID(string iOSLink)
 	{
-		int startNumberIndex = new int();
+		int startNumberIndex = 0;
 		//Finds the index where the AppleID appears in the string
 		for (int i = 0; i < iOSLink.Length - 6; i++)
 		{

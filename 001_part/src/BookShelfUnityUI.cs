@@ -35,9 +35,9 @@ public class BookShelfUnityUI : MonoBehaviour {
 		/// </summary>
 		public virtual void  OnEnable (){
 				//get the canvas: assuming one of our parents is the canvas (we do assume this)
-				canvas = ((Canvas)GetComponentInParent(typeof( Canvas) as System.Type)).transform;
+				canvas = ((Canvas)GetComponentInParent(typeof(Canvas))).transform;
 				//get the canvasScaler: assuming one of our parents is the canvasScaler (we do assume this)
-				canvasScaler = ((CanvasScaler)GetComponentInParent(typeof( CanvasScaler) as System.Type));
+				canvasScaler = ((CanvasScaler)GetComponentInParent(typeof(CanvasScaler)));
 				
 				// Rebuilds every item each time the shelf is enabled, so product changes since the
 				// last showing are picked up.
@@ -110,7 +110,7 @@ public class BookShelfUnityUI : MonoBehaviour {
 				Texture2D tickTexture=null;
 				
 				//scale up the default HorizontalLayoutGroup values
-				var horizontalLayoutGroup = ((HorizontalLayoutGroup)contentPanel.gameObject.GetComponent(typeof( HorizontalLayoutGroup) as System.Type));
+				var horizontalLayoutGroup = ((HorizontalLayoutGroup)contentPanel.gameObject.GetComponent(typeof(HorizontalLayoutGroup)));
 				if (!layoutDefaultsKept){
 					layoutDefaultsKept = true;
 					defaultSpacing = horizontalLayoutGroup.spacing;
@@ -123,12 +123,11 @@ public class BookShelfUnityUI : MonoBehaviour {
 				
 				//set the bookshelfPanel as the reference resolution height
 				bookShelfPanel.anchoredPosition = Vector2.zero;
-				var width = 0.0f;
 				var panelSize = bookShelfPanel.sizeDelta;
 				panelSize.y = 256.0f*scale;
 				// The width is left at zero for the layout to manage; only the height is set, to
 				// 256 art pixels.
-				panelSize.x = width;
+				panelSize.x = 0.0f;
 				bookShelfPanel.sizeDelta = panelSize;
 				
 				if (screenScale == 1){
@@ -148,7 +147,7 @@ public class BookShelfUnityUI : MonoBehaviour {
 					tickTexture = Resources.Load("BookShelf/BookShelfAssets/tick", typeof(Texture2D)) as Texture2D;
 				}
 				
-				var image = (Image)bookShelfPanel.GetComponent(typeof( Image) as System.Type);
+				var image = (Image)bookShelfPanel.GetComponent(typeof(Image));
 				image.sprite = shelfSprite;
 				
 				for (i = 0; i < BookShelfContent.Instance.products.Length; i++) {
@@ -158,7 +157,7 @@ public class BookShelfUnityUI : MonoBehaviour {
 					bookShelfItem.transform.localScale = Vector3.one;
 					shelfItems.Add(bookShelfItem);
 					
-					var layoutElement = ((LayoutElement)bookShelfItem.GetComponent(typeof( LayoutElement) as System.Type));
+					var layoutElement = ((LayoutElement)bookShelfItem.GetComponent(typeof(LayoutElement)));
 					
 					// Each item gets its own material copy, so setting its cover and mask does not
 					// change the other items.
@@ -168,25 +167,25 @@ public class BookShelfUnityUI : MonoBehaviour {
 					if (BookShelfContent.Instance.products[i].panelType ==  "Book"){
 						layoutElement.minWidth = shelfItemBookSize.x;
 						layoutElement.minHeight = shelfItemBookSize.y;
-						material.SetTexture("_Mask", (Texture)bookMask);
+						material.SetTexture("_Mask", bookMask);
 					}else{
 						layoutElement.minWidth = shelfItemRackSize.x;
 						layoutElement.minHeight = shelfItemRackSize.y;
-						material.SetTexture("_Mask", (Texture)brickMask);
+						material.SetTexture("_Mask", brickMask);
 					}
 					
-					material.mainTexture = (Texture)BookShelfContent.Instance.products[i].coverImage;
+					material.mainTexture = BookShelfContent.Instance.products[i].coverImage;
 					
-					var item = ((BookShelfItem)bookShelfItem.GetComponent(typeof( BookShelfItem) as System.Type));
+					var item = ((BookShelfItem)bookShelfItem.GetComponent(typeof(BookShelfItem)));
 					
 					item.productIndex =  i;
 					item.bookShelf = this.gameObject;
 					
 					//set the shaders
-					var mainPicture = ((RawImage)item.mainPicture.GetComponent(typeof( RawImage) as System.Type));
+					var mainPicture = ((RawImage)item.mainPicture.GetComponent(typeof(RawImage)));
 					mainPicture.material = material;
-					var tick = ((RawImage)item.tick.GetComponent(typeof( RawImage) as System.Type));
-					var strap = ((RawImage)item.strap.GetComponent(typeof( RawImage) as System.Type));
+					var tick = ((RawImage)item.tick.GetComponent(typeof(RawImage)));
+					var strap = ((RawImage)item.strap.GetComponent(typeof(RawImage)));
 					
 					// An installed product shows a tick and never a strap, even when it has a
 					// strap image name.
@@ -195,7 +194,7 @@ public class BookShelfUnityUI : MonoBehaviour {
 						//change the tick picture
 						tick.texture = tickTexture;
 						
-						var tickRect = ((RectTransform)item.tick.GetComponent(typeof( RectTransform) as System.Type));
+						var tickRect = ((RectTransform)item.tick.GetComponent(typeof(RectTransform)));
 						
 						tickRect.anchoredPosition *= scale;
 						tickRect.sizeDelta *= scale;
@@ -205,7 +204,7 @@ public class BookShelfUnityUI : MonoBehaviour {
 						
 						strap.texture = Resources.Load("BookShelf/BookShelfAssets/"+BookShelfContent.Instance.products[i].strapImageName, typeof(Texture2D)) as Texture2D;
 						//adjust the scale of the strap to fit with the big screens
-						var strapRect = ((RectTransform)item.strap.GetComponent(typeof( RectTransform) as System.Type));
+						var strapRect = ((RectTransform)item.strap.GetComponent(typeof(RectTransform)));
 						strapRect.anchoredPosition *= scale;
 						strapRect.sizeDelta *= scale;
 					}
@@ -252,7 +251,7 @@ public class BookShelfUnityUI : MonoBehaviour {
 				gate.transform.SetParent( canvas , false );
 				gate.transform.localScale = Vector3.one;
 				//sending the reference to the product to the parent gate, so that it can send it to buyProduct if need to buy
-				var parentGate = ((BookShelfParentGate)gate.GetComponent(typeof( BookShelfParentGate) as System.Type));
+				var parentGate = ((BookShelfParentGate)gate.GetComponent(typeof(BookShelfParentGate)));
 				parentGate.product = BookShelfContent.Instance.products[productIndex];
 		}
 		
@@ -275,9 +274,8 @@ public class BookShelfUnityUI : MonoBehaviour {
 						yield return null;
 				}
 				// The loop can end short of t=1, so the panel is snapped to its resting position.
-				var toY = 0;
 				var endPosition = bookShelfPanel.anchoredPosition;
-				endPosition.y = toY;
+				endPosition.y = 0;
 				bookShelfPanel.anchoredPosition = endPosition;
 		}
 }

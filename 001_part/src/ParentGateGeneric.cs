@@ -24,10 +24,10 @@ public class ParentGateGeneric : MonoBehaviour {
 		int instruction;
 		// Rerolls until the value differs from lastRoll, so two gates in a row never ask for the
 		// same direction. Range(0, 4) on ints yields 0 to 3.
-		for (instruction = lastRoll; instruction == lastRoll; instruction = (int) UnityEngine.Random.Range(0, 4)) {	
+		for (instruction = lastRoll; instruction == lastRoll; instruction = UnityEngine.Random.Range(0, 4)) {	
 		}
 		lastRoll = instruction;
-		switch ((int) instruction) {
+		switch (instruction) {
 		case 0:
 			this.instructionType = GateInstructionType.Left;
 			break;
@@ -52,23 +52,23 @@ public class ParentGateGeneric : MonoBehaviour {
 				// Records the gesture counter at touch start; if a two-finger swipe begins
 				// meanwhile the counter moves on, so the release is not read as a tap.
 				this.touchID = this.trackingSwipeGestureID;
-				this.fingerStartedOverPanel = UnityEngine.RectTransformUtility.RectangleContainsScreenPoint(this.panelRectTransform, UnityEngine.Input.GetTouch((int) 0).position, this.cam);
+				this.fingerStartedOverPanel = UnityEngine.RectTransformUtility.RectangleContainsScreenPoint(this.panelRectTransform, UnityEngine.Input.GetTouch(0).position, this.cam);
 			}
 			if (UnityEngine.Input.GetTouch(0).phase == TouchPhase.Ended && this.touchID == this.trackingSwipeGestureID) {
 				// A tap counts only when the finger both starts and ends on the panel; crossing
 				// the edge does neither.
-				if (UnityEngine.RectTransformUtility.RectangleContainsScreenPoint(this.panelRectTransform, UnityEngine.Input.GetTouch((int) 0).position, this.cam) && this.fingerStartedOverPanel) {
+				if (UnityEngine.RectTransformUtility.RectangleContainsScreenPoint(this.panelRectTransform, UnityEngine.Input.GetTouch(0).position, this.cam) && this.fingerStartedOverPanel) {
 					this.panelTapped();
 				}
-				if (!UnityEngine.RectTransformUtility.RectangleContainsScreenPoint(this.panelRectTransform, UnityEngine.Input.GetTouch((int) 0).position, this.cam) && !this.fingerStartedOverPanel) {
+				if (!UnityEngine.RectTransformUtility.RectangleContainsScreenPoint(this.panelRectTransform, UnityEngine.Input.GetTouch(0).position, this.cam) && !this.fingerStartedOverPanel) {
 					this.fadeTapped();
 				}
 			}
 		}
 		// Starts tracking only on the frame a second finger lands, so one swipe starts one
 		// coroutine.
-		if (UnityEngine.Input.touchCount == 2 && (UnityEngine.Input.GetTouch((int) 0).phase == TouchPhase.Began || UnityEngine.Input.GetTouch((int) 1).phase == TouchPhase.Began)) {
-			this.StartCoroutine((System.Collections.IEnumerator) this.trackSwipeGesture());
+		if (UnityEngine.Input.touchCount == 2 && (UnityEngine.Input.GetTouch(0).phase == TouchPhase.Began || UnityEngine.Input.GetTouch(1).phase == TouchPhase.Began)) {
+			this.StartCoroutine(this.trackSwipeGesture());
 		}
 		if (UnityEngine.Input.GetMouseButton(0) && UnityEngine.Input.GetMouseButton(1) && (UnityEngine.Input.GetMouseButtonDown(0) || UnityEngine.Input.GetMouseButtonDown(1))) {
 			this.StartCoroutine(this.trackMouseGesture());
@@ -85,7 +85,7 @@ public class ParentGateGeneric : MonoBehaviour {
 
 	public virtual void fadeTapped() {
 		MonoBehaviour.print("FadeTapped");
-		UnityEngine.Object.Destroy((UnityEngine.Object) base.gameObject);
+		UnityEngine.Object.Destroy(base.gameObject);
 	}
 
 	public virtual void OnDestroy() {
@@ -103,8 +103,8 @@ public class ParentGateGeneric : MonoBehaviour {
 		Vector2 touch2InitPosition = UnityEngine.Input.GetTouch(1).position;
 		while (UnityEngine.Input.touchCount == 2) {
 			this.lastTrackingTime = UnityEngine.Time.time;
-			delta1 = (Vector2) (UnityEngine.Input.GetTouch(0).position - touch1InitPosition);
-			delta2 = (Vector2) (UnityEngine.Input.GetTouch(1).position - touch2InitPosition);
+			delta1 = UnityEngine.Input.GetTouch(0).position - touch1InitPosition;
+			delta2 = UnityEngine.Input.GetTouch(1).position - touch2InitPosition;
 			yield return null;
 		}
 		// Deltas are from the last frame with two touches, since lifting one finger ends the loop.
@@ -125,10 +125,10 @@ public class ParentGateGeneric : MonoBehaviour {
 	public virtual System.Collections.IEnumerator trackMouseGesture() {
 		this.trackingSwipeGestureID++;
 		Vector2 delta = Vector2.zero;
-		Vector2 mouseInitPosition = (Vector2) UnityEngine.Input.mousePosition;
+		Vector2 mouseInitPosition = UnityEngine.Input.mousePosition;
 		while (UnityEngine.Input.GetMouseButton(0) && UnityEngine.Input.GetMouseButton(1)) {
 			this.lastTrackingTime = UnityEngine.Time.time;
-			delta = (Vector2) (UnityEngine.Input.mousePosition - (Vector3) mouseInitPosition);
+			delta = UnityEngine.Input.mousePosition - (Vector3) mouseInitPosition;
 			yield return null;
 		}
 		GateInstructionType performedMouseGesture = this.evaluateGesture(delta);
@@ -136,15 +136,7 @@ public class ParentGateGeneric : MonoBehaviour {
 			this.lastTrackingTime = UnityEngine.Time.time;
 			yield return null;
 		}
-		MonoBehaviour.print(String.Concat(new object[] {
-			"Required: ",
-			(object) instructionType,
-			", Performed: ",
-			performedMouseGesture,
-			" (delta: ",
-			delta,
-			")"
-		}));
+		MonoBehaviour.print("Required: " + instructionType + ", Performed: " + performedMouseGesture + " (delta: " + delta + ")");
 		if (performedMouseGesture == this.instructionType) {
 			this.gatePassedSuccessfully();
 		}
@@ -159,7 +151,7 @@ public class ParentGateGeneric : MonoBehaviour {
 	/// screen a 150-pixel swipe gives None.
 	/// </summary>
 	public virtual GateInstructionType evaluateGesture(Vector2 delta) {
-		if (UnityEngine.Mathf.Abs(delta.x) > UnityEngine.Mathf.Abs((float) (delta.y * 3f))) {
+		if (UnityEngine.Mathf.Abs(delta.x) > UnityEngine.Mathf.Abs(delta.y * 3f)) {
 			if (UnityEngine.Mathf.Abs(delta.x) < UnityEngine.Screen.height * 0.2f) {
 				return GateInstructionType.None;
 			}
@@ -168,7 +160,7 @@ public class ParentGateGeneric : MonoBehaviour {
 			}
 		}
 		else {
-			if (UnityEngine.Mathf.Abs(delta.y) > UnityEngine.Mathf.Abs((float) (delta.x * 3f))) {
+			if (UnityEngine.Mathf.Abs(delta.y) > UnityEngine.Mathf.Abs(delta.x * 3f)) {
 				if (UnityEngine.Mathf.Abs(delta.y) < UnityEngine.Screen.height * 0.2f) {
 					return GateInstructionType.None;
 				}
@@ -201,16 +193,16 @@ public class ParentGateGeneric : MonoBehaviour {
 		while (!(time >= duration) && wobbleID == internalID) {
 			// Sideways shake at 40 radians per second, fading from 6 units to 0 over 0.75 seconds.
 			amount = UnityEngine.Mathf.Lerp(startValue, 0, time / duration);
-			Vector2 position7 = this.panelRectTransform.anchoredPosition;
-			position7.x = (float) (UnityEngine.Mathf.Sin((float) (time * 40f)) * amount);
-			this.panelRectTransform.anchoredPosition = position7;
+			Vector2 position = this.panelRectTransform.anchoredPosition;
+			position.x = UnityEngine.Mathf.Sin(time * 40f) * amount;
+			this.panelRectTransform.anchoredPosition = position;
 			time = UnityEngine.Time.realtimeSinceStartup - initTime;
 			yield return null;
 		}
 		if (this.wobbleID == internalID) {
-			Vector2 position8 = this.panelRectTransform.anchoredPosition;
-			position8.x = (float) 0;
-			this.panelRectTransform.anchoredPosition = position8;
+			Vector2 position = this.panelRectTransform.anchoredPosition;
+			position.x = 0;
+			this.panelRectTransform.anchoredPosition = position;
 		}
 	}
 
@@ -235,8 +227,5 @@ public class ParentGateGeneric : MonoBehaviour {
 	/// </summary>
 	public virtual Vector3 BackOut(float t, Vector3 b, Vector3 c, float d, float overshoot) {
 		return c * ((t = t / d - 1) * t * ((overshoot + 1) * t + overshoot) + 1) + b;
-	}
-
-	public virtual void Main() {
 	}
 }
