@@ -82,7 +82,7 @@ public class AnalyticsManager : Singleton<AnalyticsManager> {
     }
 
     public void OnOpenIntroScene() {
-        LocalyticsUnity.Localytics.TagScreen("main_menu");
+        LocalyticsUnity.Localytics.TagScreen(AnalyticScreenNames.MainMenuScreen);
         LocalyticsUnity.Localytics.TagEvent("messaging.main_menu");
     }
 
@@ -98,14 +98,14 @@ public class AnalyticsManager : Singleton<AnalyticsManager> {
         m_sleepCounterSession += 1;
 
         // Counts above 50 add no field; the 50th sleep gives "Sleep_050+", the 7th "Sleep_007".
-        var eventData = new STAnalyticsEvent("com.st.miffy.sleepCounter");
-        eventData.Add("SleepCounterGlobal", "Total");
-        eventData.Add("SleepCounterUser", "Sleep", m_sleepCounterUser, 50);
-        eventData.Add("SleepCounterSession", "Sleep", m_sleepCounterSession, 50);
+        var eventData = new STAnalyticsEvent(AnalyticEventNames.SleepCounter);
+        eventData.Add(AnalyticPayloadStrings.SleepCounterGlobal, "Total");
+        eventData.Add(AnalyticPayloadStrings.SleepCounterUser, "Sleep", m_sleepCounterUser, 50);
+        eventData.Add(AnalyticPayloadStrings.SleepCounterSession, "Sleep", m_sleepCounterSession, 50);
 
         eventData.Send();
 
-        LocalyticsUnity.Localytics.TagScreen("sleep_activity");
+        LocalyticsUnity.Localytics.TagScreen(AnalyticScreenNames.SleepScreen);
     }
 
     public void EnvironmentOpenDelivery() {
@@ -116,20 +116,20 @@ public class AnalyticsManager : Singleton<AnalyticsManager> {
         m_deliveryCounterUser += 1;
         m_deliveryCounterSession += 1;
 
-        var eventData = new STAnalyticsEvent("com.st.miffy.deliveryCounter");
-        eventData.Add("DeliveryCounterGlobal", "Total");
-        eventData.Add("DeliveryCounterUser", "Crate", m_deliveryCounterUser, 50);
-        eventData.Add("DeliveryCounterSession", "Crate", m_deliveryCounterSession, 50);
+        var eventData = new STAnalyticsEvent(AnalyticEventNames.DeliveryCounter);
+        eventData.Add(AnalyticPayloadStrings.DeliveryCounterGlobal, "Total");
+        eventData.Add(AnalyticPayloadStrings.DeliveryCounterUser, "Crate", m_deliveryCounterUser, 50);
+        eventData.Add(AnalyticPayloadStrings.DeliveryCounterSession, "Crate", m_deliveryCounterSession, 50);
 
         eventData.Send();
 
-        LocalyticsUnity.Localytics.TagScreen("present_delivery");
+        LocalyticsUnity.Localytics.TagScreen(AnalyticScreenNames.PresentScreen);
     }
 
     public void EnvironmentReadBook() {
-        STAnalyticsEvent.Send("com.st.miffy.bookCounter");
+        STAnalyticsEvent.Send(AnalyticEventNames.BookCounter);
 
-        LocalyticsUnity.Localytics.TagScreen("reading_activity");
+        LocalyticsUnity.Localytics.TagScreen(AnalyticScreenNames.ReadingScreen);
     }
 
     public void EnvironmentHall() {
@@ -139,9 +139,9 @@ public class AnalyticsManager : Singleton<AnalyticsManager> {
 
     #region Activities
     public void DressingBeginActivity() {
-        StartActivity("com.st.miffy.dressingActivity");
+        StartActivity(AnalyticEventNames.DressingActivity);
 
-        LocalyticsUnity.Localytics.TagScreen("dressing_activity");
+        LocalyticsUnity.Localytics.TagScreen(AnalyticScreenNames.DressingScreen);
     }
 
     public void DressingSelectOutfit(string slot, string item) {
@@ -155,9 +155,9 @@ public class AnalyticsManager : Singleton<AnalyticsManager> {
     }
 
     public void BakingBeginActivity() {
-        StartActivity("com.st.miffy.bakingActivity");
+        StartActivity(AnalyticEventNames.BakingActivity);
 
-        LocalyticsUnity.Localytics.TagScreen("baking_activity");
+        LocalyticsUnity.Localytics.TagScreen(AnalyticScreenNames.BakingScreen);
     }
 
     /// <summary>
@@ -169,7 +169,7 @@ public class AnalyticsManager : Singleton<AnalyticsManager> {
             return;
         }
 
-        var dataToSend = new STAnalyticsEvent("com.st.miffy.bakingActivity");
+        var dataToSend = new STAnalyticsEvent(AnalyticEventNames.BakingActivity);
         dataToSend.Add("Ingredient", ingredient);
 
         Debug.Log("AnalyticsManager::BakingAddIngredient");
@@ -182,7 +182,7 @@ public class AnalyticsManager : Singleton<AnalyticsManager> {
             return;
         }     
 
-        var dataToSend = new STAnalyticsEvent("com.st.miffy.bakingActivity");
+        var dataToSend = new STAnalyticsEvent(AnalyticEventNames.BakingActivity);
         dataToSend.Add("Topping", topping);
 
         Debug.Log("AnalyticsManager::BakingSetTopping");
@@ -191,21 +191,21 @@ public class AnalyticsManager : Singleton<AnalyticsManager> {
     }
 
     public void BathStartActivity() {
-        StartActivity("com.st.miffy.bathActivity");
+        StartActivity(AnalyticEventNames.BathActivity);
 
-        LocalyticsUnity.Localytics.TagScreen("bath_activity");
+        LocalyticsUnity.Localytics.TagScreen(AnalyticScreenNames.BathScreen);
     }
 
     public void BathroomToilet() {
-        STAnalyticsEvent.Send("com.st.miffy.toiletActivity");
+        STAnalyticsEvent.Send(AnalyticEventNames.ToiletActivity);
 
-        LocalyticsUnity.Localytics.TagScreen("toilet_activity");
+        LocalyticsUnity.Localytics.TagScreen(AnalyticScreenNames.ToiletScreen);
     }
 
     public void BathroomBrushTeeth() {
-        STAnalyticsEvent.Send("com.st.miffy.teethActivity");
+        STAnalyticsEvent.Send(AnalyticEventNames.TeethActivity);
 
-        LocalyticsUnity.Localytics.TagScreen("teeth_activity");
+        LocalyticsUnity.Localytics.TagScreen(AnalyticScreenNames.TeethScreen);
     }
 
     /// <summary>
@@ -213,15 +213,15 @@ public class AnalyticsManager : Singleton<AnalyticsManager> {
     /// below send at once without checking for one.
     /// </summary>
     public void GardenStartFruitActivity() {
-        LocalyticsUnity.Localytics.TagScreen("gardenfruit_activity");
+        LocalyticsUnity.Localytics.TagScreen(AnalyticScreenNames.GardenFruitScreen);
     }
 
     public void GardenStartPlantActivity() {
-        LocalyticsUnity.Localytics.TagScreen("gardenplant_activity");
+        LocalyticsUnity.Localytics.TagScreen(AnalyticScreenNames.GardenPlantScreen);
     }
 
     public void GardenPlantSeed(string seedType) {
-        var dataToSend = new STAnalyticsEvent("com.st.miffy.gardenActivity");
+        var dataToSend = new STAnalyticsEvent(AnalyticEventNames.GardenActivity);
         dataToSend.Add("SeedsPlanted", seedType);
 
         Debug.Log("AnalyticsManager::GardenPlantSeed");
@@ -230,7 +230,7 @@ public class AnalyticsManager : Singleton<AnalyticsManager> {
     }
 
     public void GardenHarvest(string type) {
-        var dataToSend = new STAnalyticsEvent("com.st.miffy.gardenActivity");
+        var dataToSend = new STAnalyticsEvent(AnalyticEventNames.GardenActivity);
         dataToSend.Add("GardenHarvest", type);
 
         Debug.Log("AnalyticsManager::GardenHarvestPlant");
@@ -239,7 +239,7 @@ public class AnalyticsManager : Singleton<AnalyticsManager> {
     }
 
     public void GardenPickFruit(string fruitType) {
-        var dataToSend = new STAnalyticsEvent("com.st.miffy.gardenActivity");
+        var dataToSend = new STAnalyticsEvent(AnalyticEventNames.GardenActivity);
         dataToSend.Add("FruitPicked", fruitType);
 
         Debug.Log("AnalyticsManager::GardenPickFruit");
@@ -248,7 +248,7 @@ public class AnalyticsManager : Singleton<AnalyticsManager> {
     }
 
     public void GardenBasketDrop(string type) {
-        var dataToSend = new STAnalyticsEvent("com.st.miffy.gardenActivity");
+        var dataToSend = new STAnalyticsEvent(AnalyticEventNames.GardenActivity);
         dataToSend.Add("BasketDrop", type);
 
         Debug.Log("AnalyticsManager::GardenBasketDrop");
@@ -257,9 +257,9 @@ public class AnalyticsManager : Singleton<AnalyticsManager> {
     }
 
     public void SnuffyBeginActivity() {
-        StartActivity("com.st.miffy.snuffyActivity");
+        StartActivity(AnalyticEventNames.SnuffyActivity);
 
-        LocalyticsUnity.Localytics.TagScreen("snuffy_activity");
+        LocalyticsUnity.Localytics.TagScreen(AnalyticScreenNames.SnuffyScreen);
     }
 
     public void SnuffyUpdateCounters(int user, int miffy) {
@@ -297,33 +297,33 @@ public class AnalyticsManager : Singleton<AnalyticsManager> {
     }
 
     public void BlocksBeginActivity() {
-        StartActivity("com.st.miffy.blockActivity");
+        StartActivity(AnalyticEventNames.BlocksActivity);
 
-        LocalyticsUnity.Localytics.TagScreen("block_activity");
+        LocalyticsUnity.Localytics.TagScreen(AnalyticScreenNames.BlockScreen);
     }
 
     public void KiteBeginActivity() {
-        StartActivity("com.st.miffy.kiteActivity");
+        StartActivity(AnalyticEventNames.KiteActivity);
 
-        LocalyticsUnity.Localytics.TagScreen("kite_activity");
+        LocalyticsUnity.Localytics.TagScreen(AnalyticScreenNames.KiteScreen);
     }
 
     public void ScooterBeginActivity() {
-        StartActivity("com.st.miffy.scooterActivity");
+        StartActivity(AnalyticEventNames.ScooterActivity);
 
-        LocalyticsUnity.Localytics.TagScreen("scooter_activity");
+        LocalyticsUnity.Localytics.TagScreen(AnalyticScreenNames.ScooterScreen);
     }
 
     public void PaintingBeginActivity() {
         StartActivity("com.st.miffy.paintingActivity");
 
-        LocalyticsUnity.Localytics.TagScreen("painting_activity");
+        LocalyticsUnity.Localytics.TagScreen(AnalyticScreenNames.PaintingScreen);
     }
 
     public void DreamStartActivity() {
-        StartActivity("com.st.miffy.dreamActivity");
+        StartActivity(AnalyticEventNames.DreamActivity);
 
-        LocalyticsUnity.Localytics.TagScreen("dream_activity");
+        LocalyticsUnity.Localytics.TagScreen(AnalyticScreenNames.DreamScreen);
     }
 
     public void UpdateDreamPayload(DreamPayload payload) {
@@ -395,10 +395,10 @@ public class AnalyticsManager : Singleton<AnalyticsManager> {
             return;
         }
 
-        m_currentActivityEvent.Add("ActivityEnd", "ActivityFinished");
+        m_currentActivityEvent.Add(AnalyticPayloadStrings.ActivityEnd, AnalyticPayloadStrings.ActivityFinished);
         // The timer field is left out when the activity ran over 20 minutes; exactly 20 gives
         // "Minute_020+".
-        m_currentActivityEvent.Add("ActivityFinishedTimer", "Minute", TimerToMinutes(), 20);
+        m_currentActivityEvent.Add(AnalyticPayloadStrings.ActivityFinishedTimer, "Minute", TimerToMinutes(), 20);
 
         SendActivityEvent();
     }
@@ -408,8 +408,8 @@ public class AnalyticsManager : Singleton<AnalyticsManager> {
             return;
         }
 
-        m_currentActivityEvent.Add("ActivityEnd", "ActivityExit");
-        m_currentActivityEvent.Add("ActivityExitTimer", "Minute", TimerToMinutes(), 20);
+        m_currentActivityEvent.Add(AnalyticPayloadStrings.ActivityEnd, AnalyticPayloadStrings.ActivityExit);
+        m_currentActivityEvent.Add(AnalyticPayloadStrings.ActivityExitTimer, "Minute", TimerToMinutes(), 20);
 
         SendActivityEvent();
     }
@@ -419,8 +419,8 @@ public class AnalyticsManager : Singleton<AnalyticsManager> {
             return;
         }
 
-        m_currentActivityEvent.Add("ActivityEnd", "ActivitySessionEnded");
-        m_currentActivityEvent.Add("ActivitySessionEndedTimer", "Minute", TimerToMinutes(), 20);
+        m_currentActivityEvent.Add(AnalyticPayloadStrings.ActivityEnd, AnalyticPayloadStrings.ActivitySessionEnded);
+        m_currentActivityEvent.Add(AnalyticPayloadStrings.ActivitySessionEndedTimer, "Minute", TimerToMinutes(), 20);
 
         SendActivityEvent();
     }
