@@ -27,10 +27,10 @@ public class Demo_InAppReview : MonoBehaviour
         }
 
         _textBlock.text = "Waiting for remote config...";
-        StartCoroutine(GetIapStatus());
+        StartCoroutine(GetInAppReviewStatus());
     }
 
-    private IEnumerator GetIapStatus()
+    private IEnumerator GetInAppReviewStatus()
     {
         while(STRemoteConfig.instance.isReady == false)
         {

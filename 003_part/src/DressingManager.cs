@@ -11,7 +11,7 @@ using UnityEngine;
 public class DressingManager : MonoBehaviour
 {    
     public delegate void DressableSelectionHandler(CosmeticEquipment dressable);
-    public delegate void DressableCharacterHandler(CosmeticEquipmentHolder character, CosmeticEquipment dreassableObject);
+    public delegate void DressableCharacterHandler(CosmeticEquipmentHolder character, CosmeticEquipment dressableObject);
 
     [SerializeField] SelectionManager m_selectionManager = null;
     [SerializeField] DragManager m_dragManager = null;
@@ -171,7 +171,7 @@ public class DressingManager : MonoBehaviour
         if(m_selectedDress != null)
         {
             m_character.HeadLookAt.LookAt(CameraManager.GetInstance().GetActiveCamera().transform);
-            Ray ray = CameraManager.GetInstance().GetActiveCamera().ScreenPointToRay((Vector3)m_pointerPosition);
+            Ray ray = CameraManager.GetInstance().GetActiveCamera().ScreenPointToRay(m_pointerPosition);
             RaycastHit hit;
             // This is read before EquipCosmetic, so it reflects the holder state at release.
             bool wasEquipped = m_selectedDress.GetCosmeticHolder() != null;
@@ -179,7 +179,7 @@ public class DressingManager : MonoBehaviour
 
             // The hit only counts on the character layer and within 100 units of the active
             // camera.
-            if(Physics.Raycast(ray, out hit, 100f, (int)LayerMasksDefinitions.GetInstance().characterLayerMask))
+            if(Physics.Raycast(ray, out hit, 100f, LayerMasksDefinitions.GetInstance().characterLayerMask))
             {
                 CosmeticEquipmentHolder equippingTarget = hit.transform.GetComponent<CosmeticEquipmentHolder>();
                 

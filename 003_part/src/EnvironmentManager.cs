@@ -53,9 +53,9 @@ public class EnvironmentManager : MonoBehaviour
     public bool CanDrag()
     {
         int characterState = m_character.GetState();
-        // Dragging is refused between BeginTransition and EndTransition, and outside character
-        // states 2, 4 and 5.
-        return m_canDrag && (characterState == 2 || characterState == 4 || characterState == 5);
+        // Dragging is refused between BeginTransition and EndTransition, and outside the idle,
+        // walking and scooter states.
+        return m_canDrag && (characterState == CharacterBehaviour.STATE_IDLE || characterState == CharacterBehaviour.STATE_WALKING || characterState == CharacterBehaviour.STATE_SCOOTER);
     }
 
     void Start()

@@ -68,14 +68,14 @@ public class STExternals : MonoBehaviour {
       return false;
     }
 
-    XElement appsfFlyerElement = GetFirstElementWithName(root, "AppsFlyer");
-    if(appsfFlyerElement == null)
+    XElement appsFlyerElement = GetFirstElementWithName(root, "AppsFlyer");
+    if(appsFlyerElement == null)
     {
       Debug.LogError("No AppsFlyer element found in STExternalsConfig.xml");
       return false;
     }
 
-    string devKey = GetStringAttributeFromElement(appsfFlyerElement, "DevKey");
+    string devKey = GetStringAttributeFromElement(appsFlyerElement, "DevKey");
     if(devKey == string.Empty)
       return false;
 
@@ -93,10 +93,10 @@ public class STExternals : MonoBehaviour {
     switch(activeStore)
     {
       case 1://Amazon currently assigned value in the plugin as a store to build for
-        appStoreAPIKey = GetStringAttributeFromElement(appsfFlyerElement, "Amazon_ApiKey");
+        appStoreAPIKey = GetStringAttributeFromElement(appsFlyerElement, "Amazon_ApiKey");
         break;
       case 2://Google Play currently assigned value in the plugin as a store to build for
-        appStoreAPIKey = GetStringAttributeFromElement(appsfFlyerElement, "GooglePlay_ApiKey");
+        appStoreAPIKey = GetStringAttributeFromElement(appsFlyerElement, "GooglePlay_ApiKey");
         break;
       default://the plugin does not have assigned value of store to build for
         Debug.Log("Ivalid Store");
@@ -166,7 +166,7 @@ public class STExternals : MonoBehaviour {
         Localytics.CustomerId = advertisingId;
 
         long[] installedAppsAttribute = {appIndex};
-        Localytics.AddProfileAttributesToSet("com.renbetec.installedapps", installedAppsAttribute, Localytics.ProfileScope.Organization);
+        Localytics.AddProfileAttributesToSet(LocalyticsProperties.InstalledAppsKey, installedAppsAttribute, Localytics.ProfileScope.Organization);
 
         Localytics.SetCustomDimension((int)STAnalyticsEvent.LocalyticsCustomDimensions.IsDebugBuild,
           Debug.isDebugBuild ? "true" : "false");

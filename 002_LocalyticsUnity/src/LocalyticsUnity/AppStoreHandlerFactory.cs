@@ -1,16 +1,5 @@
 using UnityEngine;
 
-public class KeyChainServiceHandler
-{
-    public KeyChainServiceHandler()
-    {
-    }
-
-    public static string GetKeyChainSession()
-    {
-        return "Editor-Test";
-    }
-}
 namespace LocalyticsUnity
 {
     /// <summary>

@@ -103,13 +103,13 @@ namespace LocalyticsUnity
                 foreach (DictionaryEntry entry in jsonCampaign)
                 {
                     InboxCampaignValue value = new InboxCampaignValue();
-                    // An empty or all-comma value leaves x empty and is kept as an empty string.
+                    // An empty or all-comma value leaves valueParts empty and is kept as an empty string.
                     // Non-string values fail the cast.
-                    string[] x = ((string)entry.Value).Split(splitDelimiter, System.StringSplitOptions.RemoveEmptyEntries);
-                    value.Value = x.Length > 0 ? x[0] : string.Empty;
-                    if (x.Length > 1)
+                    string[] valueParts = ((string)entry.Value).Split(splitDelimiter, System.StringSplitOptions.RemoveEmptyEntries);
+                    value.Value = valueParts.Length > 0 ? valueParts[0] : string.Empty;
+                    if (valueParts.Length > 1)
                     {
-                        value.OverridIdUserSet = x[1].Equals("true", System.StringComparison.OrdinalIgnoreCase);
+                        value.OverridIdUserSet = valueParts[1].Equals("true", System.StringComparison.OrdinalIgnoreCase);
                     }
                     campaign.Attributes.Add((string)entry.Key, value);
                 }

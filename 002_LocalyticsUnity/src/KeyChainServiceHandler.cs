@@ -1,0 +1,11 @@
+public class KeyChainServiceHandler
+{
+    public KeyChainServiceHandler()
+    {
+    }
+
+    public static string GetKeyChainSession()
+    {
+        return "Editor-Test";
+    }
+}
